@@ -12,6 +12,54 @@ using Random = UnityEngine.Random;
 
 public partial class Init : MonoBehaviour
 {
+    // The placement tables of the upgrade items, read as Custom.MiddleItemsPos and so on.
+    private static readonly Custom.UpgradeTables Custom = new Custom.UpgradeTables();
+
+    // Forces mobile controls without the engine-start intro.
+    public bool setMobileButtons;
+    // Start at the saved position instead of the spawn point.
+    public bool RememberPosition = true;
+    public bool isInside;
+    public bool isInterior;
+    private GameObject Transition;
+    private TOD_Sky sky;
+    private VehicleCameraController vcc;
+    private GameObject truck;
+    private Transform trailerTransform;
+    private bool isTrailer;
+    private Text KMLeft;
+    private Text KMLeftInside;
+    private Image NavPercImage;
+    private Material interior;
+    private Material wheel;
+    private Transform _navPath;
+    private string savedPercentage;
+    private List<NavPercentage> navperc = new List<NavPercentage>();
+    private bool _calculatePerc;
+    private float _percTotatlKm;
+    private float _navPercTotalLength;
+    private float _navPercFinishedLength;
+    private float _navYuzde;
+    // Alpha of the black loading overlay, which starts opaque.
+    private float clor = 1f;
+    private bool isLoaded;
+    private bool isMapSet;
+    private bool startAnimate;
+    private bool isEngineStarted;
+    private bool isCamActivated;
+    private Vector3 animateTo;
+    private float t;
+    private bool isColorGradingOn;
+    private bool isBloomOn;
+    private PostProcessingBehaviour behaviour;
+    private ColorGradingModel.Settings cgm;
+    private float exposure;
+    private bool daySet;
+    private bool nightSet;
+    // The sun light starts switched on.
+    private bool isEnabled = true;
+    private readonly WaitForSeconds shortWait = new WaitForSeconds(1f);
+
     private void Awake()
     {
         Application.targetFrameRate = 60;

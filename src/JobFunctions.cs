@@ -5,6 +5,19 @@ using System;
 
 public partial class JobFunctions : MonoBehaviour
 {
+	private Image ring;
+	private Text xpText;
+	private int lvlBefore;
+	private int xpBefore;
+	private int xpToLevelUp;
+	private int lvlRaised;
+	private int xp;
+	private int xp2lvl;
+	private float time;
+	private float lastRealTime;
+	private bool startAnimate;
+	private bool isProfileImgSet;
+
 	/// <summary>
 	/// Ends the current job: pays the reward with park and damage adjustments, grants XP, records
 	/// stats, saves, then starts the slowed-time level-up animation. isAutoPark true drops the

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public partial class LoadMap : MonoBehaviour
 {
+	private bool isins;
+	private bool isunl;
+
 	/// <summary>
 	/// Activates this trigger's area, named after the object with "Load" removed. Names matching a
 	/// Cities value live under "Cities/".

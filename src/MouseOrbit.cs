@@ -3,6 +3,19 @@ using UnityEngine;
 [AddComponentMenu("Camera-Control/Mouse Orbit with zoom")]
 public partial class MouseOrbit : MonoBehaviour
 {
+	public Transform target;
+	public float distance = 5f;
+	public float xSpeed = 120f;
+	public float ySpeed = 120f;
+	public float yMinLimit = -20f;
+	public float yMaxLimit = 80f;
+	public float distanceMin = 0.5f;
+	public float distanceMax = 15f;
+	private float x;
+	private float y;
+	private bool isEditor;
+	private Touch touch;
+
 	private void Start()
 	{
 		Vector3 eulerAngles = base.transform.eulerAngles;

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 
 public partial class OpenJobList : MonoBehaviour
 {
+	private bool hasEntered;
+
 	private void OnTriggerEnter(Collider c)
 	{
 		// hasEntered blocks repeat prompts until exit. Listeners are replaced so a single Yes

@@ -3,9 +3,23 @@ using UnityEngine.UI;
 
 public partial class TruckList : MonoBehaviour
 {
+    public Truck[] Trucks = new Truck[0];
+    public Truck[] Trailers = new Truck[0];
+    // Inactive list entries that SetList copies for each truck and trailer.
+    public GameObject sampleTruck;
+    public GameObject sampleTrailer;
+    private bool isListSet;
+    private int lastLevel;
+
     [System.Serializable]
     public partial class Truck
     {
+        public string Name;
+        public Sprite Image;
+        public int Level;
+        public int Price;
+        public int Hp;
+
         public Truck() { }
     }
     
