@@ -261,7 +261,7 @@ public static class GameScene
         Mesh(N(trailer, "Chassis/Body"), name + "Body");
         Mesh(N(trailer, "Chassis/Body/Cargo"), name + "Cargo");
         N(trailer, "Chassis/Shadow");
-        N(trailer, "Static/ConnectPoint").transform.localPosition = new Vector3(0, 1.2f, 6);
+        N(trailer, "Static/ConnectPoint").transform.localPosition = new Vector3(0, -1.2f, 6);
         Off(N(trailer, "Static"));
         N(trailer, "Wheel Models/W1");
         foreach (var w in new[] { "W1", "W2" }) N(trailer, "Wheel Colliders/" + w, typeof(RCC_WheelCollider));
