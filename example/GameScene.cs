@@ -124,15 +124,15 @@ public static class GameScene
         N(S + "Navigation/Panel/NoJob/Button", typeof(Button));
         N(S + "Navigation/Panel/Profile/Panel/Balance", typeof(Text));
         N(S + "Navigation/Jobs/ScrollView/Viewport/Content/Job1", typeof(Button), typeof(Image)).GetComponent<Image>().enabled = false;
-        BuildGarage(S + "Garage/");
+        var list = BuildGarage(S + "Garage/");
+        N(S + "Header/Garage", typeof(Image));
+        Btn(S + "Header/Garage", () => { N(S + "Garage").SetActive(true); list.SetList(); });
         Off(N("UI/SettingsPanel"));
     }
 
-    static void BuildGarage(string g)
+    static TruckList BuildGarage(string g)
     {
         var list = N(g + "TruckList", typeof(TruckList)).GetComponent<TruckList>();
-        N(S(g, "Header/Garage"), typeof(Image));
-        Btn(S(g, "Header/Garage"), () => { N(g.TrimEnd('/')).SetActive(true); list.SetList(); });
         N(g + "TruckList/ScrollView/Viewport/Content");
         N(g + "Trailers/ScrollView/Viewport/Content");
         const string d = "TruckList/Detail/Panel/";
@@ -169,9 +169,8 @@ public static class GameScene
         list.Trucks = new[] { Item("Renault", 1, 60000, 420), Item("Volvo", 1, 80000, 500), Item("Scania", 3, 120000, 580) };
         list.Trailers = new[] { Item("CurtainSide", 1, 20000, 0), Item("Tanker", 1, 30000, 0), Item("Container", 2, 45000, 0) };
         Off(N(g + "TruckList"));
+        return list;
     }
-
-    static string S(string garage, string path) => garage.Substring(0, garage.Length - "Garage/".Length) + path;
 
     static TruckList.Truck Item(string name, int level, int price, int hp) =>
         new TruckList.Truck { Name = name, Level = level, Price = price, Hp = hp, Image = new Sprite { name = name } };

@@ -58,7 +58,7 @@ public static class Program
             var image = t.GetComponent<Image>();
             Console.WriteLine(new string(' ', depth * 2) + t.name
                 + (text != null && text.text != "" ? $" \"{text.text}\"" : "")
-                + (image != null && image.fillAmount < 1 ? $" [{image.fillAmount:0.00}]" : ""));
+                + (image != null ? $" [{image.fillAmount:0.00}]" : ""));
         }
     }
 }

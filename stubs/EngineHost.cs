@@ -34,7 +34,7 @@ namespace UnityEngine
             PlayerPrefs.Open(prefsFile);
             loaded = true;
             foreach (var r in roots.ToList()) Wake(r);
-            foreach (var b in Behaviours().Where(b => !b.started && b.enabled).ToList()) { b.started = true; Call(b, "Start"); }
+            foreach (var b in Behaviours().Where(b => !b.started && b.enabled && b.gameObject.activeInHierarchy).ToList()) { b.started = true; Call(b, "Start"); }
             EndOfFrame();
         }
 
@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            foreach (var b in Behaviours().ToList()) Call(b, "OnApplicationQuit");
+            foreach (var b in Behaviours().Where(b => b.gameObject.activeInHierarchy).ToList()) Call(b, "OnApplicationQuit");
         }
 
         /// <summary>Clears the scene, Resources, time, input and engine settings for the next run.</summary>
