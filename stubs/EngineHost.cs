@@ -46,7 +46,6 @@ namespace UnityEngine
 
         public static void Step(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;

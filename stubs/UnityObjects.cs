@@ -30,7 +30,6 @@ namespace UnityEngine
             EngineHost.destroyQueue.Add(o);
         }
 
-        public static Object Instantiate(Object original) => Instantiate(original, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
@@ -59,7 +58,6 @@ namespace UnityEngine
             return map[original];
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 
         static GameObject Copy(GameObject src, Dictionary<Object, Object> map)

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, timeScale = 1, fixedDeltaTime = 0.02f;
+        public static float time, deltaTime, realtimeSinceStartup, timeScale = 1, fixedDeltaTime = 0.02f;
         public static int frameCount;
     }
 
@@ -59,7 +59,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) ? v : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => int.TryParse(GetString(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => float.TryParse(GetString(key), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() { values.Clear(); File.WriteAllText(path, ""); }
     }
 
@@ -92,7 +91,7 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool enabled = true;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -188,9 +187,8 @@ namespace UnityEngine
     {
         public float fieldOfView = 60, farClipPlane = 1000;
         public int cullingMask = -1;
-        public int cubemapRenders;
         public static Camera main => Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
-        public bool RenderToCubemap(Cubemap cubemap) { cubemapRenders++; return true; }
+        public bool RenderToCubemap(Cubemap cubemap) => true;
     }
 
     public enum LightShadows { None, Hard, Soft }
@@ -218,11 +216,10 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1920, height = 1080, sleepTimeout;
-        public static bool fullScreen;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class QualitySettings
     {
