@@ -49,7 +49,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             var copy = Copy(src, map);
             copy.name = src.name + "(Clone)";
-            foreach (var c in map.Values.OfType<Component>())
+            foreach (var c in map.Values.OfType<Component>().Where(c => !(c is Transform)))
                 foreach (var f in AllFields(c.GetType()))
                     if (f.GetValue(c) is Object v && map.TryGetValue(v, out var nv)) f.SetValue(c, nv);
             if (parent != null) copy.transform.SetParent(parent, false);
