@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Prefs
 {
 	public static bool FirstRun { get { return GetBool("FirstRun", true); } set { SetBool("FirstRun", value); } }
-	public static string Player { get { return PlayerPrefs.GetString("Player", "Player"); } set { PlayerPrefs.SetString("Player", value); } }
+	public static string Player { get { return PlayerPrefs.GetString("Player"); } set { PlayerPrefs.SetString("Player", value); } }
 	public static float Money { get { return PlayerPrefs.GetFloat("Money"); } set { PlayerPrefs.SetFloat("Money", value); } }
 	public static float MoneyEarnt { get { return PlayerPrefs.GetFloat("MoneyEarnt"); } set { PlayerPrefs.SetFloat("MoneyEarnt", value); } }
 	public static float MoneySpent { get { return PlayerPrefs.GetFloat("MoneySpent"); } set { PlayerPrefs.SetFloat("MoneySpent", value); } }
