@@ -34,7 +34,6 @@ public class NavigationTests : GameTest
     }
 
     [Theory]
-    [InlineData("IstanbulExit(Clone):True:100|", "550 KM")]
     [InlineData("IstanbulExit(Clone):True:abc|", "600 KM")]
     [InlineData("IstanbulExit(Clone):yes:100|", "575 KM")]
     public void SavedProgressWithAnUnreadableLengthOrFlag(string saved, string left)
