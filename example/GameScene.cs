@@ -151,6 +151,7 @@ public static class GameScene
         Off(N(g + "Buy"));
         Btn(g + "Warn/Close", () => N(g + "Warn").SetActive(false));
         Off(N(g + "Warn"));
+        Btn(g + "TruckList/Close", list.Close);
 
         list.sampleTruck = N(g + "TruckList/Samples/Truck", typeof(Button));
         list.sampleTrailer = N(g + "TruckList/Samples/Trailer", typeof(Button));
@@ -208,7 +209,9 @@ public static class GameScene
             junction.GetComponent<NavigationPath>().NavigateTo.Add(new NavigationPath.Navigate { From = from, To = Enum.GetValues(typeof(Cities)).Cast<Cities>().Where(c => c != from).ToList() });
         EngineHost.Register("Navigation", nav);
 
-        EngineHost.Register("ParkSpot", new GameObject("ParkSpot"));
+        var parkSpot = new GameObject("ParkSpot", typeof(ParkSpot), typeof(BoxCollider));
+        parkSpot.GetComponent<BoxCollider>().size = new Vector3(4, 4, 14);
+        EngineHost.Register("ParkSpot", parkSpot);
         EngineHost.Register("Cubemap", new Cubemap { name = "Cubemap" });
         EngineHost.Register("PostProfile", new PostProcessingProfile { name = "PostProfile" });
     }

@@ -47,7 +47,10 @@ public static class Program
 
     static GameObject Find(string path) => GameObject.Find(path) ?? throw new Exception("no active object at " + path);
 
-    /// <summary>Every active object under the path, with each Text's text and each Image's fill amount.</summary>
+    /// <summary>
+    /// Every active object under the path, with each Text's text, each Image's fill amount or off, the world
+    /// position and rotation of what is not UI, and each MeshRenderer's material with its detail texture.
+    /// </summary>
     static void PrintScreen(string path)
     {
         foreach (var t in Find(path).GetComponentsInChildren<Transform>())
@@ -56,9 +59,12 @@ public static class Program
             for (var p = t; p.gameObject != Find(path); p = p.parent) depth++;
             var text = t.GetComponent<Text>();
             var image = t.GetComponent<Image>();
+            var material = t.GetComponent<MeshRenderer>()?.sharedMaterial;
             Console.WriteLine(new string(' ', depth * 2) + t.name
                 + (text != null && text.text != "" ? $" \"{text.text}\"" : "")
-                + (image != null ? $" [{image.fillAmount:0.00}]" : ""));
+                + (image != null ? (image.enabled ? $" [{image.fillAmount:0.00}]" : " [off]") : "")
+                + (t is RectTransform ? "" : $" at {t.position} rot {t.eulerAngles}")
+                + (material != null ? $" material {material.name}, detail {material.GetTexture("_DetailAlbedoMap")?.name ?? "none"}" : ""));
         }
     }
 }

@@ -24,7 +24,15 @@ public class DeliveryTests : GameTest
     public void ParkingPaysTheJobAndAnimatesTheLevelGained()
     {
         Start(Hitched.With("Money=1000", "Xp=900", "TrailerDamage=0.5", "CurrentCity=Ankara"));
-        JobDone.ShowParkUi("slider");
+        // The park spot offers the slider to the trailer, as the enter command does, and not to the truck.
+        var spot = Go("Areas/DeliverAreas/Ankara/ParkSpot(Clone)");
+        var trailer = Get<Collider>("Truck/CurtainSide");
+        spot.SendMessage("OnTriggerEnter", Get<Collider>("Truck/Renault"));
+        Assert.Null(Go("UI/Autopark"));
+        spot.SendMessage("OnTriggerEnter", trailer);
+        spot.SendMessage("OnTriggerExit", trailer);
+        Assert.Null(Go("UI/Autopark"));
+        spot.SendMessage("OnTriggerEnter", trailer);
         Click("UI/Autopark/Bg/Slider");
         Assert.Equal(6500, Prefs.Money);
         Assert.Equal(5500, Prefs.MoneyEarnt);
