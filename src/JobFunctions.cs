@@ -430,6 +430,13 @@ public partial class JobFunctions : MonoBehaviour
 		GameObject.Find("UI/DashBoard").GetComponent<RCC_DashboardInputs>().SetLabels();
 		Resources.UnloadUnusedAssets();
 		base.gameObject.SetActive(false);
+		AudioSource[] array = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+		foreach (AudioSource audioSource in array)
+		{
+			audioSource.mute = false;
+		}
+		Time.timeScale = 1f;
+		Time.fixedDeltaTime = 0.02f;
 		if (Prefs.member)
 		{
 			GameObject.Find("Assets/Ads").transform.Find("Interstitial").GetComponent<InterstitialAdManager>().ShowAd(false);

@@ -49,8 +49,10 @@ public class DeliveryTests : GameTest
         Assert.Equal(Truck.transform.position, Prefs.LastPosition);
 
         Assert.Equal("Lvl 1", Text("UI/JobDone/Panel/Top/Lvl"));
+        var engineSound = Truck.AddComponent<AudioSource>();
         EngineHost.Run(6);
         Assert.Equal(0.02f, Time.timeScale);
+        Assert.True(engineSound.mute);
         Assert.Equal("Lvl 2", Text("UI/JobDone/Panel/Top/Lvl"));
         Assert.Equal("800 / 2000", Text("UI/JobDone/Panel/Top/XP"));
         Assert.Equal(0.4f, Get<Image>("UI/JobDone/Panel/Top/Logo/Ring").fillAmount, 1);
@@ -59,6 +61,8 @@ public class DeliveryTests : GameTest
         EngineHost.Step(1 / 60f);
         Assert.Null(GameObject.FindWithTag("Trailer"));
         Assert.Null(Go("UI/JobDone"));
+        Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
+        Assert.False(engineSound.mute);
     }
 
     [Fact]
