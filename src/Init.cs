@@ -36,6 +36,7 @@ public partial class Init : MonoBehaviour
     private string savedPercentage;
     private List<NavPercentage> navperc = new List<NavPercentage>();
     private bool _calculatePerc;
+    private IEnumerator _calculateLeftLength;
     private float _percTotatlKm;
     private float _navPercTotalLength;
     private float _navPercFinishedLength;
@@ -520,9 +521,7 @@ public partial class Init : MonoBehaviour
             // transform.
             connections.transform.rotation = Quaternion.Euler(180, 0, 0);
             connections.transform.position = new Vector3(0, -2, 0);
-            // The new object is found by name right after creation. Any older "NavigationPath" was
-            // only queued for Destroy above, so Find may return that one instead.
-            if (!setActive) GameObject.Find("NavigationPath").SetActive(false);
+            if (!setActive) connections.SetActive(false);
             var path = Resources.Load("Navigation") as GameObject;
 
             //Cities
@@ -597,7 +596,7 @@ public partial class Init : MonoBehaviour
         _navPercTotalLength = 0;
         _navPercFinishedLength = 0;
         _navYuzde = 0;
-        StopCoroutine(CalculateLeftLength());
+        StopCoroutine(_calculateLeftLength);
         NavPercImage.gameObject.SetActive(false);
         Destroy(_navPath.gameObject);
     }
@@ -656,7 +655,7 @@ public partial class Init : MonoBehaviour
         _percTotatlKm = Prefs.Job.Km;
         NavPercImage.fillAmount = 0;
         NavPercImage.gameObject.SetActive(true);
-        StartCoroutine(CalculateLeftLength());
+        StartCoroutine(_calculateLeftLength = CalculateLeftLength());
     }
 
     private IEnumerator CalculateLeftLength()

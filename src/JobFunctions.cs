@@ -336,6 +336,7 @@ public partial class JobFunctions : MonoBehaviour
 					this.xpToLevelUp = TsTools.XpToLevelUp(this.lvlBefore);
 					base.transform.Find("Panel/Top/Lvl").GetComponent<Text>().text = "Lvl " + this.lvlBefore;
 					this.ring.fillAmount = 0f;
+					this.xpBefore = 0;
 					this.lvlRaised--;
 				}
 			}

@@ -23,9 +23,11 @@ public partial class OpenJobList : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		// Any collider leaving hides the prompt, not only PlayerTraffic.
-		this.hasEntered = false;
-		GameObject.Find("UI").transform.Find("ShowJobList").gameObject.SetActive(false);
+		if (other.tag == "PlayerTraffic")
+		{
+			this.hasEntered = false;
+			GameObject.Find("UI").transform.Find("ShowJobList").gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>

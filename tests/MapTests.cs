@@ -46,10 +46,13 @@ public class MapTests : GameTest
         Assert.False(Get<UnityEngine.UI.Image>("UI/SettingsPanel/Header/Settings").enabled);
         Assert.True(Get<UnityEngine.UI.Image>("UI/SettingsPanel/Navigation/Jobs/ScrollView/Viewport/Content/Job1").enabled);
 
-        Leave(board, "Truck/Renault");
+        Leave(board, "Truck/Renault/PlayerTraffic");
         Enter(board, "Truck/Renault/PlayerTraffic");
         Assert.NotNull(Go("UI/ShowJobList"));
+        // The truck's body leaving while its traffic collider stays inside keeps the prompt.
         Leave(board, "Truck/Renault");
+        Assert.NotNull(Go("UI/ShowJobList"));
+        Leave(board, "Truck/Renault/PlayerTraffic");
         Assert.Null(Go("UI/ShowJobList"));
     }
 }
