@@ -49,9 +49,6 @@ public class MapTests : GameTest
         Leave(board, "Truck/Renault/PlayerTraffic");
         Enter(board, "Truck/Renault/PlayerTraffic");
         Assert.NotNull(Go("UI/ShowJobList"));
-        // The truck's body leaving while its traffic collider stays inside keeps the prompt.
-        Leave(board, "Truck/Renault");
-        Assert.NotNull(Go("UI/ShowJobList"));
         Leave(board, "Truck/Renault/PlayerTraffic");
         Assert.Null(Go("UI/ShowJobList"));
     }

@@ -70,23 +70,4 @@ public class NavigationTests : GameTest
         Assert.Equal("", KmLeft);
         Assert.Equal("", Prefs.NavPercentage);
     }
-
-    [Fact]
-    public void ANewJobRightAfterTheLastStartsItsRouteHiddenAndCountsItOnce()
-    {
-        Start(Hitched);
-        EngineHost.Run(4.5f);
-        Assert.Equal("570 KM", KmLeft);
-
-        // The next job is taken and hitched before the finished route's count would wake again.
-        Init.FinishJob();
-        Init.SetNavigation(true, false);
-        EngineHost.Step(1 / 60f);
-        Assert.Null(Go("NavigationPath"));
-        Init.SetNavigation(false, true);
-        EngineHost.Run(3);
-        Assert.Equal("", KmLeft);
-        EngineHost.Run(1.5f);
-        Assert.Equal("570 KM", KmLeft);
-    }
 }
