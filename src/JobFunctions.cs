@@ -35,50 +35,50 @@ public partial class JobFunctions : MonoBehaviour
 		Prefs.Job.JobID = 0;
 		this.xpText = transform.Find("Panel/Top/XP").GetComponent<Text>();
 		GameObject.Find("UI").transform.Find("Autopark").gameObject.SetActive(false);
-		GameObject gameObject = GameObject.Find("UI").transform.Find("JobDone").gameObject;
+		GameObject jobDone = GameObject.Find("UI").transform.Find("JobDone").gameObject;
 		float reward = Prefs.Job.Reward;
-		float num = 100f;
-		float num2 = 0f;
+		float parkMoney = 100f;
+		float damageMoney = 0f;
 		// Base XP is a sixth of the reward; a 6000 reward gives 1000 XP.
-		float num3 = reward / 6f;
-		float num4 = 100f;
-		float num5 = 0f;
+		float rewardXp = reward / 6f;
+		float parkXp = 100f;
+		float damageXp = 0f;
 		// Parking bonus is 100 money and 100 XP, zeroed when the truck was auto-parked.
 		if (isAutoPark)
 		{
-			num4 = 0f;
-			num = 0f;
+			parkXp = 0f;
+			parkMoney = 0f;
 		}
 		// TrailerDamage is 1 when undamaged; lower values mean more damage. At 1 or above there is
 		// no penalty.
 		if (Prefs.TrailerDamage < 1f)
 		{
-			float num6 = Prefs.TrailerDamage;
-			if (num6 <= 0f)
+			float trailerDamage = Prefs.TrailerDamage;
+			if (trailerDamage <= 0f)
 			{
-				num6 = 0f;
+				trailerDamage = 0f;
 			}
 			// Penalty is up to a fifth of the reward. At TrailerDamage 0.5 with reward 6000: -(0.5
 			// * 1200) = -600 money, and -200 XP below.
-			num2 -= (1f - num6) * (reward / 5f);
-			num5 = num2 / 3f;
+			damageMoney -= (1f - trailerDamage) * (reward / 5f);
+			damageXp = damageMoney / 3f;
 		}
-		gameObject.transform.Find("Panel/Content/Reward").GetComponent<Text>().text = reward.MoneyStr(null);
-		gameObject.transform.Find("Panel/Content/Park").GetComponent<Text>().text = ((num != 0f) ? num.MoneyStr(null) : "-");
-		gameObject.transform.Find("Panel/Content/Damage").GetComponent<Text>().text = num2.MoneyStr(null);
-		gameObject.transform.Find("Panel/Content/Total").GetComponent<Text>().text = (reward + num + num2).MoneyStr(null);
-		gameObject.transform.Find("Panel/Content/RewardXP").GetComponent<Text>().text = num3.NumberStr() + " XP";
-		gameObject.transform.Find("Panel/Content/ParkXP").GetComponent<Text>().text = ((num4 != 0f) ? (num4.NumberStr() + " XP") : "-");
-		gameObject.transform.Find("Panel/Content/DamageXP").GetComponent<Text>().text = num5.NumberStr() + " XP";
-		gameObject.transform.Find("Panel/Content/TotalXP").GetComponent<Text>().text = (num3 + num4 + num5).NumberStr() + " XP";
+		jobDone.transform.Find("Panel/Content/Reward").GetComponent<Text>().text = reward.MoneyStr(null);
+		jobDone.transform.Find("Panel/Content/Park").GetComponent<Text>().text = ((parkMoney != 0f) ? parkMoney.MoneyStr(null) : "-");
+		jobDone.transform.Find("Panel/Content/Damage").GetComponent<Text>().text = damageMoney.MoneyStr(null);
+		jobDone.transform.Find("Panel/Content/Total").GetComponent<Text>().text = (reward + parkMoney + damageMoney).MoneyStr(null);
+		jobDone.transform.Find("Panel/Content/RewardXP").GetComponent<Text>().text = rewardXp.NumberStr() + " XP";
+		jobDone.transform.Find("Panel/Content/ParkXP").GetComponent<Text>().text = ((parkXp != 0f) ? (parkXp.NumberStr() + " XP") : "-");
+		jobDone.transform.Find("Panel/Content/DamageXP").GetComponent<Text>().text = damageXp.NumberStr() + " XP";
+		jobDone.transform.Find("Panel/Content/TotalXP").GetComponent<Text>().text = (rewardXp + parkXp + damageXp).NumberStr() + " XP";
 		// Shown distance is jittered by -10 to 9 km from the job's km, since Random.Range with
 		// ints excludes the upper bound. The same value is added to DistanceDriven.
-		int num7 = Prefs.Job.Km + UnityEngine.Random.Range(-10, 10);
-		gameObject.transform.Find("Panel/Top/Dist/Text").GetComponent<Text>().text = num7 + " KM";
+		int distance = Prefs.Job.Km + UnityEngine.Random.Range(-10, 10);
+		jobDone.transform.Find("Panel/Top/Dist/Text").GetComponent<Text>().text = distance + " KM";
 		// Elapsed in-game time is the sky cycle's ticks minus those stored when the job started.
 		long ticks = UnityEngine.Object.FindObjectOfType<TOD_Sky>().Cycle.Ticks - Prefs.Job.Time;
 		TimeSpan timeSpan = new TimeSpan(ticks);
-		gameObject.transform.Find("Panel/Top/Time/Text").GetComponent<Text>().text = string.Concat(new object[]
+		jobDone.transform.Find("Panel/Top/Time/Text").GetComponent<Text>().text = string.Concat(new object[]
 		{
 			timeSpan.Days,
 			"d ",
@@ -88,41 +88,41 @@ public partial class JobFunctions : MonoBehaviour
 			"m"
 		});
 		GameObject.Find("UI/DashBoard/BottomBg/CurrentJob").GetComponent<Text>().text = string.Empty;
-		// Damage penalty num2 is zero or negative, so it reduces the payout.
-		Prefs.Money = Prefs.Money + reward + num + num2;
+		// Damage penalty damageMoney is zero or negative, so it reduces the payout.
+		Prefs.Money = Prefs.Money + reward + parkMoney + damageMoney;
 		// Pre-job level and XP are kept for the animation in Update; Prefs gets the final values
 		// at once.
 		this.lvlBefore = Prefs.Level;
 		this.xpBefore = Prefs.Xp;
 		this.xpToLevelUp = Prefs.XpToLevelUp;
-		gameObject.transform.Find("Panel/Top/Lvl").GetComponent<Text>().text = "Lvl " + this.lvlBefore;
+		jobDone.transform.Find("Panel/Top/Lvl").GetComponent<Text>().text = "Lvl " + this.lvlBefore;
 		this.xpText.text = string.Concat(new object[]
 		{
 			this.xpBefore,
 			" / ",
 			this.xpToLevelUp
 		});
-		int num8 = (int)(num3 + num4 + num5);
+		int gainedXp = (int)(rewardXp + parkXp + damageXp);
 		// All raised levels use the current XpToLevelUp. Example: xpBefore 900, gain 300,
 		// threshold 1000 gives 1 level and 200 XP left.
-		if ((this.xpBefore + num8) / this.xpToLevelUp >= 1)
+		if ((this.xpBefore + gainedXp) / this.xpToLevelUp >= 1)
 		{
-			this.lvlRaised = Mathf.FloorToInt((float)((this.xpBefore + num8) / this.xpToLevelUp));
+			this.lvlRaised = Mathf.FloorToInt((float)((this.xpBefore + gainedXp) / this.xpToLevelUp));
 			Prefs.Level = this.lvlBefore + this.lvlRaised;
-			Prefs.Xp = (this.xpBefore + num8) % this.xpToLevelUp;
+			Prefs.Xp = (this.xpBefore + gainedXp) % this.xpToLevelUp;
 		}
 		else
 		{
-			Prefs.Xp = this.xpBefore + num8;
+			Prefs.Xp = this.xpBefore + gainedXp;
 		}
 		this.xp = Prefs.Xp;
 		this.xp2lvl = Prefs.XpToLevelUp;
 		Prefs.CompetedJobs++;
-		Prefs.DistanceDriven += num7;
-		Prefs.MoneyEarnt += reward + num + num2;
+		Prefs.DistanceDriven += distance;
+		Prefs.MoneyEarnt += reward + parkMoney + damageMoney;
 		// Resets damage to undamaged for the next job.
 		Prefs.TrailerDamage = 1f;
-		gameObject.SetActive(true);
+		jobDone.SetActive(true);
 		UnityEngine.Object.FindObjectOfType<RCC_CarControllerV3>().transform.Find("Static").gameObject.SetActive(true);
 		// Saves after all Prefs changes above, so the new money, XP and stats are stored.
 		Camera.main.GetComponent<Init>().SaveGame();
@@ -165,12 +165,12 @@ public partial class JobFunctions : MonoBehaviour
 			UnityEngine.Social.ReportScore((long)Prefs.DistanceDriven, "LEADERBOARD_DISTANCE_DRIVEN_ID", delegate(bool success)
 			{
 			});
-			bool flag = Application.platform == RuntimePlatform.Android;
+			bool isAndroid = Application.platform == RuntimePlatform.Android;
 			if (Prefs.CompetedJobs >= 1 && PlayerPrefs.GetInt("ondsad3k3kk3xylcn", 0) == 0)
 			{
 				// Android uses the ID constants; other platforms use the plain achievement names.
 				UnityEngine.Social.ReportProgress(
-				!flag ? "ontheroad" : "ACHIEVEMENT_ON_THE_ROAD_ID", 100.0, delegate(bool success)
+				!isAndroid ? "ontheroad" : "ACHIEVEMENT_ON_THE_ROAD_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -181,7 +181,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.CompetedJobs >= 20 && PlayerPrefs.GetInt("ask3xx45abdkl", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "enthusiastic" : "ACHIEVEMENT_ENTHUSIASTIC_ID", 100.0, delegate(bool success)
+				!isAndroid ? "enthusiastic" : "ACHIEVEMENT_ENTHUSIASTIC_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -192,7 +192,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.CompetedJobs >= 50 && PlayerPrefs.GetInt("asds323fftgyaner", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "workaholic" : "ACHIEVEMENT_WORKAHOLIC_ID", 100.0, delegate(bool success)
+				!isAndroid ? "workaholic" : "ACHIEVEMENT_WORKAHOLIC_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -203,7 +203,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.DistanceDriven >= 1000 && PlayerPrefs.GetInt("r2rkzasd23kbardak", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "newbiedriver" : "ACHIEVEMENT_NEWBIE_DRIVER_ID", 100.0, delegate(bool success)
+				!isAndroid ? "newbiedriver" : "ACHIEVEMENT_NEWBIE_DRIVER_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -214,7 +214,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.DistanceDriven >= 5000 && PlayerPrefs.GetInt("asd223l23llosmn2saetr", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "traveler2" : "ACHIEVEMENT_TRAVELER_ID", 100.0, delegate(bool success)
+				!isAndroid ? "traveler2" : "ACHIEVEMENT_TRAVELER_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -225,7 +225,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.DistanceDriven >= 10000 && PlayerPrefs.GetInt("asd23asmtnssmmskx34", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "kingoftheroads" : "ACHIEVEMENT_KING_OF_THE_ROADS_ID", 100.0, delegate(bool success)
+				!isAndroid ? "kingoftheroads" : "ACHIEVEMENT_KING_OF_THE_ROADS_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -236,7 +236,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.Level >= 3 && PlayerPrefs.GetInt("23mmasdm23bergksadse", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "beginner" : "ACHIEVEMENT_BEGINNER_ID", 100.0, delegate(bool success)
+				!isAndroid ? "beginner" : "ACHIEVEMENT_BEGINNER_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -247,7 +247,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.Level >= 7 && PlayerPrefs.GetInt("eldifsadm3m4mdsfm", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "trucker2" : "ACHIEVEMENT_TRUCKER_ID", 100.0, delegate(bool success)
+				!isAndroid ? "trucker2" : "ACHIEVEMENT_TRUCKER_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -258,7 +258,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.Level >= 12 && PlayerPrefs.GetInt("oyna52ma34bilader", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "expert" : "ACHIEVEMENT_EXPERT_ID", 100.0, delegate(bool success)
+				!isAndroid ? "expert" : "ACHIEVEMENT_EXPERT_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -269,7 +269,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.MoneyEarnt >= 200000f && PlayerPrefs.GetInt("isi423cnebak", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "businessman" : "ACHIEVEMENT_BUSINESSMAN_ID", 100.0, delegate(bool success)
+				!isAndroid ? "businessman" : "ACHIEVEMENT_BUSINESSMAN_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -280,7 +280,7 @@ public partial class JobFunctions : MonoBehaviour
 			if (Prefs.MoneyEarnt >= 500000f && PlayerPrefs.GetInt("hadihadi233", 0) == 0)
 			{
 				UnityEngine.Social.ReportProgress(
-				!flag ? "wealthy" : "ACHIEVEMENT_WEALTHY_ID", 100.0, delegate(bool success)
+				!isAndroid ? "wealthy" : "ACHIEVEMENT_WEALTHY_ID", 100.0, delegate(bool success)
 				{
 					if (success)
 					{
@@ -398,25 +398,25 @@ public partial class JobFunctions : MonoBehaviour
 	/// </summary>
 	public void ShowParkUi(string item)
 	{
-		GameObject gameObject = GameObject.Find("UI").transform.Find("Autopark").gameObject;
-		gameObject.SetActive(true);
+		GameObject autopark = GameObject.Find("UI").transform.Find("Autopark").gameObject;
+		autopark.SetActive(true);
 		if (item == "slider")
 		{
-			gameObject.transform.Find("Bg/Wrong").gameObject.SetActive(false);
-			gameObject.transform.Find("Bg/Button").gameObject.SetActive(false);
-			gameObject.transform.Find("Bg/Slider").gameObject.SetActive(true);
+			autopark.transform.Find("Bg/Wrong").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Button").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Slider").gameObject.SetActive(true);
 		}
 		else if (item == "wrong")
 		{
-			gameObject.transform.Find("Bg/Wrong").gameObject.SetActive(true);
-			gameObject.transform.Find("Bg/Button").gameObject.SetActive(false);
-			gameObject.transform.Find("Bg/Slider").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Wrong").gameObject.SetActive(true);
+			autopark.transform.Find("Bg/Button").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Slider").gameObject.SetActive(false);
 		}
 		else
 		{
-			gameObject.transform.Find("Bg/Wrong").gameObject.SetActive(false);
-			gameObject.transform.Find("Bg/Button").gameObject.SetActive(true);
-			gameObject.transform.Find("Bg/Slider").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Wrong").gameObject.SetActive(false);
+			autopark.transform.Find("Bg/Button").gameObject.SetActive(true);
+			autopark.transform.Find("Bg/Slider").gameObject.SetActive(false);
 		}
 	}
 
