@@ -27,7 +27,7 @@ public partial class JobFunctions : MonoBehaviour
 	{
 		this.ring = transform.Find("Panel/Top/Logo/Ring").GetComponent<Image>();
 		// Ring starts at the pre-job XP fraction, so Update animates upward from the old value.
-		this.ring.fillAmount = (float)Prefs.Xp / (float)Prefs.XpToLevelUp;
+		this.ring.fillAmount = (float)Prefs.Xp / Prefs.XpToLevelUp;
 		Camera.main.GetComponent<Init>().FinishJob();
 		// Must run before JobID is cleared below, because the path uses Prefs.Job.To.
 		UnityEngine.Object.Destroy(GameObject.Find("Areas/DeliverAreas/" + Prefs.Job.To + "/ParkSpot(Clone)").gameObject);
@@ -63,10 +63,10 @@ public partial class JobFunctions : MonoBehaviour
 			damageMoney -= (1f - trailerDamage) * (reward / 5f);
 			damageXp = damageMoney / 3f;
 		}
-		jobDone.transform.Find("Panel/Content/Reward").GetComponent<Text>().text = reward.MoneyStr(null);
-		jobDone.transform.Find("Panel/Content/Park").GetComponent<Text>().text = ((parkMoney != 0f) ? parkMoney.MoneyStr(null) : "-");
-		jobDone.transform.Find("Panel/Content/Damage").GetComponent<Text>().text = damageMoney.MoneyStr(null);
-		jobDone.transform.Find("Panel/Content/Total").GetComponent<Text>().text = (reward + parkMoney + damageMoney).MoneyStr(null);
+		jobDone.transform.Find("Panel/Content/Reward").GetComponent<Text>().text = reward.MoneyStr();
+		jobDone.transform.Find("Panel/Content/Park").GetComponent<Text>().text = ((parkMoney != 0f) ? parkMoney.MoneyStr() : "-");
+		jobDone.transform.Find("Panel/Content/Damage").GetComponent<Text>().text = damageMoney.MoneyStr();
+		jobDone.transform.Find("Panel/Content/Total").GetComponent<Text>().text = (reward + parkMoney + damageMoney).MoneyStr();
 		jobDone.transform.Find("Panel/Content/RewardXP").GetComponent<Text>().text = rewardXp.NumberStr() + " XP";
 		jobDone.transform.Find("Panel/Content/ParkXP").GetComponent<Text>().text = ((parkXp != 0f) ? (parkXp.NumberStr() + " XP") : "-");
 		jobDone.transform.Find("Panel/Content/DamageXP").GetComponent<Text>().text = damageXp.NumberStr() + " XP";
@@ -78,15 +78,7 @@ public partial class JobFunctions : MonoBehaviour
 		// Elapsed in-game time is the sky cycle's ticks minus those stored when the job started.
 		long ticks = UnityEngine.Object.FindObjectOfType<TOD_Sky>().Cycle.Ticks - Prefs.Job.Time;
 		TimeSpan timeSpan = new TimeSpan(ticks);
-		jobDone.transform.Find("Panel/Top/Time/Text").GetComponent<Text>().text = string.Concat(new object[]
-		{
-			timeSpan.Days,
-			"d ",
-			timeSpan.Hours,
-			"h ",
-			timeSpan.Minutes,
-			"m"
-		});
+		jobDone.transform.Find("Panel/Top/Time/Text").GetComponent<Text>().text = timeSpan.Days + "d " + timeSpan.Hours + "h " + timeSpan.Minutes + "m";
 		GameObject.Find("UI/DashBoard/BottomBg/CurrentJob").GetComponent<Text>().text = string.Empty;
 		// Damage penalty damageMoney is zero or negative, so it reduces the payout.
 		Prefs.Money = Prefs.Money + reward + parkMoney + damageMoney;
@@ -96,18 +88,13 @@ public partial class JobFunctions : MonoBehaviour
 		this.xpBefore = Prefs.Xp;
 		this.xpToLevelUp = Prefs.XpToLevelUp;
 		jobDone.transform.Find("Panel/Top/Lvl").GetComponent<Text>().text = "Lvl " + this.lvlBefore;
-		this.xpText.text = string.Concat(new object[]
-		{
-			this.xpBefore,
-			" / ",
-			this.xpToLevelUp
-		});
+		this.xpText.text = this.xpBefore + " / " + this.xpToLevelUp;
 		int gainedXp = (int)(rewardXp + parkXp + damageXp);
 		// All raised levels use the current XpToLevelUp. Example: xpBefore 900, gain 300,
 		// threshold 1000 gives 1 level and 200 XP left.
 		if ((this.xpBefore + gainedXp) / this.xpToLevelUp >= 1)
 		{
-			this.lvlRaised = Mathf.FloorToInt((float)((this.xpBefore + gainedXp) / this.xpToLevelUp));
+			this.lvlRaised = Mathf.FloorToInt((this.xpBefore + gainedXp) / this.xpToLevelUp);
 			Prefs.Level = this.lvlBefore + this.lvlRaised;
 			Prefs.Xp = (this.xpBefore + gainedXp) % this.xpToLevelUp;
 		}
@@ -128,14 +115,7 @@ public partial class JobFunctions : MonoBehaviour
 		Camera.main.GetComponent<Init>().SaveGame();
 		if (Prefs.CurrentCity != string.Empty)
 		{
-			GameObject.Find("Map").transform.Find(string.Concat(new string[]
-			{
-				"Cities/",
-				Prefs.CurrentCity,
-				"/",
-				Prefs.CurrentCity,
-				"Repair/Jobs"
-			})).gameObject.SetActive(true);
+			GameObject.Find("Map").transform.Find("Cities/" + Prefs.CurrentCity + "/" + Prefs.CurrentCity + "Repair/Jobs").gameObject.SetActive(true);
 		}
 		// TimeStop freezes the world and starts the XP animation after a short delay.
 		base.StartCoroutine(this.TimeStop());
@@ -159,10 +139,10 @@ public partial class JobFunctions : MonoBehaviour
 	{
 		if (UnityEngine.Social.localUser.authenticated)
 		{
-			UnityEngine.Social.ReportScore((long)Prefs.CompetedJobs, "LEADERBOARD_COMPLETED_JOBS_ID", delegate(bool success)
+			UnityEngine.Social.ReportScore(Prefs.CompetedJobs, "LEADERBOARD_COMPLETED_JOBS_ID", delegate(bool success)
 			{
 			});
-			UnityEngine.Social.ReportScore((long)Prefs.DistanceDriven, "LEADERBOARD_DISTANCE_DRIVEN_ID", delegate(bool success)
+			UnityEngine.Social.ReportScore(Prefs.DistanceDriven, "LEADERBOARD_DISTANCE_DRIVEN_ID", delegate(bool success)
 			{
 			});
 			bool isAndroid = Application.platform == RuntimePlatform.Android;
@@ -320,14 +300,9 @@ public partial class JobFunctions : MonoBehaviour
 				}
 				else
 				{
-					this.xpBefore = (int)Mathf.Lerp((float)this.xpBefore, (float)this.xpToLevelUp, this.time * 4f);
+					this.xpBefore = (int)Mathf.Lerp(this.xpBefore, this.xpToLevelUp, this.time * 4f);
 				}
-				this.xpText.text = string.Concat(new object[]
-				{
-					this.xpBefore,
-					" / ",
-					this.xpToLevelUp
-				});
+				this.xpText.text = this.xpBefore + " / " + this.xpToLevelUp;
 				if (this.ring.fillAmount >= 0.99f)
 				{
 					this.lvlBefore++;
@@ -343,23 +318,13 @@ public partial class JobFunctions : MonoBehaviour
 			else
 			{
 				this.ring.fillAmount = Mathf.Lerp(this.ring.fillAmount, (float)this.xp / this.xp2lvl, this.time);
-				this.xpBefore = (int)Mathf.Lerp((float)this.xpBefore, (float)this.xp, this.time / 1.5f);
-				this.xpText.text = string.Concat(new object[]
-				{
-					this.xpBefore,
-					" / ",
-					this.xp2lvl
-				});
+				this.xpBefore = (int)Mathf.Lerp(this.xpBefore, this.xp, this.time / 1.5f);
+				this.xpText.text = this.xpBefore + " / " + this.xp2lvl;
 				// Stops within 0.01 of the target, because a lerp only approaches the target and
 				// never reaches it exactly.
 				if (this.ring.fillAmount >= (float)this.xp / this.xp2lvl - 0.01f)
 				{
-					this.xpText.text = string.Concat(new object[]
-					{
-						this.xp,
-						" / ",
-						this.xp2lvl
-					});
+					this.xpText.text = this.xp + " / " + this.xp2lvl;
 					this.startAnimate = false;
 				}
 			}
@@ -371,8 +336,7 @@ public partial class JobFunctions : MonoBehaviour
 		// WaitForSeconds uses scaled time, so this runs before the slowdown below.
 		yield return new WaitForSeconds(0.35f);
 
-		AudioSource[] array = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in FindObjectsOfType<AudioSource>())
 		{
 			audioSource.mute = true;
 		}
@@ -380,11 +344,11 @@ public partial class JobFunctions : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(base.gameObject.GetComponent<AudioSource>());
 		}
-		AudioSource audioSource2 = base.gameObject.AddComponent<AudioSource>();
-		audioSource2.clip = GameObject.Find("UI/Pause").GetComponent<MenuEnable>().song;
-		audioSource2.volume = 0.5f;
-		audioSource2.loop = true;
-		audioSource2.Play();
+		AudioSource songSource = base.gameObject.AddComponent<AudioSource>();
+		songSource.clip = GameObject.Find("UI/Pause").GetComponent<MenuEnable>().song;
+		songSource.volume = 0.5f;
+		songSource.loop = true;
+		songSource.Play();
 		// The scene runs at 2% speed behind the result panel. fixedDeltaTime is scaled by the same
 		// factor, 0.02 * 0.02, so physics keeps its step per game second.
 		Time.timeScale = 0.02f;
@@ -431,8 +395,7 @@ public partial class JobFunctions : MonoBehaviour
 		GameObject.Find("UI/DashBoard").GetComponent<RCC_DashboardInputs>().SetLabels();
 		Resources.UnloadUnusedAssets();
 		base.gameObject.SetActive(false);
-		AudioSource[] array = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in FindObjectsOfType<AudioSource>())
 		{
 			audioSource.mute = false;
 		}

@@ -6,9 +6,9 @@ public static class TsTools
 	/// <summary>
 	/// A dollar amount grouped in thousands: 6000 gives "$6,000", -600 gives "-$600".
 	/// </summary>
-	public static string MoneyStr(this float money, string currency = null)
+	public static string MoneyStr(this float money)
 	{
-		return (money < 0f ? "-" : string.Empty) + (currency ?? "$") + Math.Abs(money).NumberStr();
+		return (money < 0f ? "-" : string.Empty) + "$" + Math.Abs(money).NumberStr();
 	}
 
 	/// <summary>

@@ -91,6 +91,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
 
         /// <summary>Active, not yet destroyed objects only; the array's element type is the asked type.</summary>
         public static Object[] FindObjectsOfType(Type type)

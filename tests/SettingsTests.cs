@@ -119,7 +119,7 @@ public class OrbitAndTextTests : GameTest
     public void MoneyAndNumbersAreGroupedInThousands()
     {
         Assert.Equal("$6,000", TsTools.MoneyStr(6000));
-        Assert.Equal("-$600", (-600f).MoneyStr(null));
+        Assert.Equal("-$600", (-600f).MoneyStr());
         Assert.Equal("1,234,568", 1234567.6f.NumberStr());
         Assert.Equal("-1,200", (-1200f).NumberStr());
         Assert.Equal(3000, TsTools.XpToLevelUp(3));
