@@ -445,9 +445,7 @@ public partial class Init : MonoBehaviour
             // The identity rotation marks "no saved trailer rotation"; otherwise the trailer lines
             // up with the truck.
             var tralign = Quaternion.Euler(0, 0, 0);
-            var truckRotation = Quaternion.Euler(0, 0, 0);
-
-            truckRotation = truck.transform.rotation;
+            var truckRotation = truck.transform.rotation;
             if (Prefs.LastTrailerRotation != tralign && RememberPosition)
             {
                 tralign = Prefs.LastTrailerRotation;
@@ -534,13 +532,11 @@ public partial class Init : MonoBehaviour
             {
                 foreach (var n in child.GetComponent<NavigationPath>().NavigateTo)
                 {
-                    var taa = n.From;
-                    if (taa.ToString() == Prefs.Job.From)
+                    if (n.From.ToString() == Prefs.Job.From)
                     {
                         foreach (var t in n.To)
                         {
-                            var tto = t;
-                            if (tto.ToString() == Prefs.Job.To)
+                            if (t.ToString() == Prefs.Job.To)
                             {
                                 Instantiate(child, connections.transform);
                             }
@@ -553,13 +549,11 @@ public partial class Init : MonoBehaviour
             {
                 foreach (var n in child.GetComponent<NavigationPath>().NavigateTo)
                 {
-                    var taa = n.From;
-                    if (taa.ToString() == Prefs.Job.From)
+                    if (n.From.ToString() == Prefs.Job.From)
                     {
                         foreach (var t in n.To)
                         {
-                            var tto = t;
-                            if (tto.ToString() == Prefs.Job.To)
+                            if (t.ToString() == Prefs.Job.To)
                             {
                                 Instantiate(child, connections.transform);
                             }
@@ -665,7 +659,7 @@ public partial class Init : MonoBehaviour
             // Distance is recalculated only every 3 seconds. The flag is checked again after the
             // wait because FinishJob may clear it in the meantime.
             yield return new WaitForSeconds(3f);
-            var NavPLeft = 0f;
+            var finishedLength = 0f;
             if (!_calculatePerc) yield break;
 
             // Children whose name contains "-" are skipped here and in the total length. Both
@@ -691,7 +685,7 @@ public partial class Init : MonoBehaviour
                     // again.
                     if (isListed && oldPerc.Completed)
                     {
-                        NavPLeft += oldPerc.Lenght;
+                        finishedLength += oldPerc.Lenght;
                         continue;
                     }
                     #endregion
@@ -753,17 +747,17 @@ public partial class Init : MonoBehaviour
                             oldPerc.Completed = true;
                         }
 
-                        NavPLeft += percentage * spline.Length;
+                        finishedLength += percentage * spline.Length;
                     }
                 }
             }
 
 
-            _navPercFinishedLength = NavPLeft;
-            // This reduces to NavPLeft / _navPercTotalLength * 100, the percent of total spline
+            _navPercFinishedLength = finishedLength;
+            // This reduces to finishedLength / _navPercTotalLength * 100, the percent of total spline
             // length covered. For example, 300 of 1200 covered gives 25. A zero total length
             // divides by zero and yields NaN or Infinity.
-            _navYuzde = 100 - (_navPercTotalLength - NavPLeft) / _navPercTotalLength * 100;
+            _navYuzde = 100 - (_navPercTotalLength - finishedLength) / _navPercTotalLength * 100;
             if (isInside)
                 KMLeftInside.text = Mathf.Floor(_percTotatlKm - _percTotatlKm / 100 * _navYuzde) + " KM";
             else KMLeft.text = Mathf.Floor(_percTotatlKm - _percTotatlKm / 100 * _navYuzde) + " KM";
@@ -824,7 +818,6 @@ public partial class Init : MonoBehaviour
 
     public void SetTruck()
     {
-        var tru = Prefs.CurrentTruck;
         truck = FindObjectOfType<RCC_CarControllerV3>().gameObject;
         interior = truck.transform.Find("Chassis/Head/Interior/Interior").GetComponent<MeshRenderer>()
             .sharedMaterials[0];
@@ -1008,8 +1001,8 @@ public partial class Init : MonoBehaviour
         Prefs.Resolution = res;
         Screen.SetResolution(width, height, true);
         // Orbit speed is scaled by the same factor as the resolution divisor.
-        vcc.mouseOrbit._horizontalSpeed = vcc.mouseOrbit.horizontalSpeed * (1 * res);
-        vcc.mouseOrbit._verticalSpeed = vcc.mouseOrbit.verticalSpeed * (1 * res);
+        vcc.mouseOrbit._horizontalSpeed = vcc.mouseOrbit.horizontalSpeed * res;
+        vcc.mouseOrbit._verticalSpeed = vcc.mouseOrbit.verticalSpeed * res;
         if (GameObject.Find("UI/Controls"))
             GameObject.Find("UI/Controls").transform.Find("SteeeringWheel/Steering Wheel").GetComponent<SteeringWheel>()
                 .SetChanges();
