@@ -4,8 +4,8 @@ using UnityEngine;
 
 public partial class LoadMap : MonoBehaviour
 {
-	private bool isins;
-	private bool isunl;
+	private bool isInside;
+	private bool isUnloaded;
 
 	/// <summary>
 	/// Activates this trigger's area, named after the object with "Load" removed. Names matching a
@@ -15,45 +15,30 @@ public partial class LoadMap : MonoBehaviour
 	{
 		if (other.tag == "Player")
 		{
-			// isins stops a second enter, from another player collider, from reloading until the
+			// isInside stops a second enter, from another player collider, from reloading until the
 			// player has exited.
-			if (!this.isins)
+			if (!this.isInside)
 			{
-				bool flag = false;
-				string text = base.transform.name.Replace("Load", string.Empty);
-				foreach (object obj in Enum.GetValues(typeof(Cities)))
+				bool isCity = false;
+				string area = transform.name.Replace("Load", string.Empty);
+				foreach (Cities city in Enum.GetValues(typeof(Cities)))
 				{
-					Cities cities = (Cities)obj;
-					if (text == cities.ToString())
+					if (area == city.ToString())
 					{
-						flag = true;
+						isCity = true;
 					}
 				}
-				GameObject.Find("Map").transform.Find(((!flag) ? string.Empty : "Cities/") + text).gameObject.SetActive(true);
-				if (flag)
+				GameObject.Find("Map").transform.Find((isCity ? "Cities/" : string.Empty) + area).gameObject.SetActive(true);
+				if (isCity)
 				{
 					// The depot job board is shown only when no job is active.
 					if (Prefs.Job.JobID == 0)
 					{
-						GameObject.Find("Map").transform.Find(string.Concat(new string[]
-						{
-							"Cities/",
-							text,
-							"/",
-							text,
-							"Repair/Jobs"
-						})).gameObject.SetActive(true);
+						GameObject.Find("Map").transform.Find("Cities/" + area + "/" + area + "Repair/Jobs").gameObject.SetActive(true);
 					}
 					else
 					{
-						GameObject.Find("Map").transform.Find(string.Concat(new string[]
-						{
-							"Cities/",
-							text,
-							"/",
-							text,
-							"Repair/Jobs"
-						})).gameObject.SetActive(false);
+						GameObject.Find("Map").transform.Find("Cities/" + area + "/" + area + "Repair/Jobs").gameObject.SetActive(false);
 					}
 				}
 				Resources.UnloadUnusedAssets();
@@ -63,8 +48,8 @@ public partial class LoadMap : MonoBehaviour
 					GameObject.Find("Assets/Ads/Interstitial").GetComponent<InterstitialAdManager>().MapLoaded();
 				}
 			}
-			this.isins = true;
-			this.isunl = false;
+			this.isInside = true;
+			this.isUnloaded = false;
 		}
 	}
 
@@ -72,23 +57,22 @@ public partial class LoadMap : MonoBehaviour
 	{
 		if (other.tag == "Player")
 		{
-			// isunl guards the same way on exit, so an area is deactivated once per pass.
-			if (!this.isunl)
+			// isUnloaded guards the same way on exit, so an area is deactivated once per pass.
+			if (!this.isUnloaded)
 			{
-				bool flag = false;
-				string text = base.transform.name.Replace("Load", string.Empty);
-				foreach (object obj in Enum.GetValues(typeof(Cities)))
+				bool isCity = false;
+				string area = transform.name.Replace("Load", string.Empty);
+				foreach (Cities city in Enum.GetValues(typeof(Cities)))
 				{
-					Cities cities = (Cities)obj;
-					if (text == cities.ToString())
+					if (area == city.ToString())
 					{
-						flag = true;
+						isCity = true;
 					}
 				}
-				GameObject.Find("Map").transform.Find(((!flag) ? string.Empty : "Cities/") + text).gameObject.SetActive(false);
+				GameObject.Find("Map").transform.Find((isCity ? "Cities/" : string.Empty) + area).gameObject.SetActive(false);
 			}
-			this.isunl = true;
-			this.isins = false;
+			this.isUnloaded = true;
+			this.isInside = false;
 		}
 	}
 }
