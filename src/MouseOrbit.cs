@@ -18,7 +18,7 @@ public partial class MouseOrbit : MonoBehaviour
 
 	private void Start()
 	{
-		Vector3 eulerAngles = base.transform.eulerAngles;
+		Vector3 eulerAngles = transform.eulerAngles;
 		this.x = eulerAngles.y;
 		this.y = eulerAngles.x;
 		if (Application.isEditor)
@@ -38,14 +38,14 @@ public partial class MouseOrbit : MonoBehaviour
 				this.x += Input.GetAxis("Mouse X") * this.xSpeed * this.distance * 0.02f;
 				this.y -= Input.GetAxis("Mouse Y") * this.ySpeed * 0.02f;
 				this.y = MouseOrbit.ClampAngle(this.y, this.yMinLimit, this.yMaxLimit);
-				Quaternion quaternion = Quaternion.Euler(this.y, this.x, 0f);
+				Quaternion rotation = Quaternion.Euler(this.y, this.x, 0f);
 				this.distance = Mathf.Clamp(this.distance - Input.GetAxis("Mouse ScrollWheel") * 5f, this.distanceMin, this.distanceMax);
 				// Camera sits one unit above the target and distance behind it, rotated by the
 				// orbit angles.
-				Vector3 vector = new Vector3(0f, 1f, -this.distance);
-				Vector3 vector2 = quaternion * vector + this.target.position;
-				base.transform.rotation = quaternion;
-				base.transform.position = vector2;
+				Vector3 offset = new Vector3(0f, 1f, -this.distance);
+				Vector3 position = rotation * offset + this.target.position;
+				transform.rotation = rotation;
+				transform.position = position;
 			}
 		}
 		else if (this.target && Input.touchCount == 1)
@@ -56,11 +56,11 @@ public partial class MouseOrbit : MonoBehaviour
 				this.x += this.touch.deltaPosition.x * this.xSpeed * 0.02f;
 				this.y -= this.touch.deltaPosition.y * this.ySpeed * 0.02f;
 				this.y = MouseOrbit.ClampAngle(this.y, this.yMinLimit, this.yMaxLimit);
-				Quaternion quaternion2 = Quaternion.Euler(this.y, this.x, 0f);
-				Vector3 vector3 = new Vector3(0f, 1f, -this.distance);
-				Vector3 vector4 = quaternion2 * vector3 + this.target.position;
-				base.transform.rotation = quaternion2;
-				base.transform.position = vector4;
+				Quaternion rotation = Quaternion.Euler(this.y, this.x, 0f);
+				Vector3 offset = new Vector3(0f, 1f, -this.distance);
+				Vector3 position = rotation * offset + this.target.position;
+				transform.rotation = rotation;
+				transform.position = position;
 			}
 		}
 	}
