@@ -45,7 +45,7 @@ public partial class TruckList : MonoBehaviour
         int n = 1;
         foreach (Truck t in Trucks)
         {
-            GameObject go = (GameObject)Instantiate(sampleTruck, transform.Find("ScrollView/Viewport/Content"));
+            GameObject go = Instantiate(sampleTruck, transform.Find("ScrollView/Viewport/Content"));
             go.SetActive(true);
 
             if (Prefs.CurrentTruck == t.Name) go.transform.Find("Header/Driving").gameObject.SetActive(true);
@@ -96,7 +96,7 @@ public partial class TruckList : MonoBehaviour
         x = -140;
         foreach (Truck t in Trailers)
         {
-            GameObject go = (GameObject)Instantiate(sampleTrailer, trailer.transform.Find("ScrollView/Viewport/Content"));
+            GameObject go = Instantiate(sampleTrailer, trailer.transform.Find("ScrollView/Viewport/Content"));
             go.SetActive(true);
             go.name = t.Name;
             go.GetComponent<RectTransform>().anchoredPosition = new Vector2(25, x);
@@ -141,9 +141,9 @@ public partial class TruckList : MonoBehaviour
     {
         transform.Find("Detail").gameObject.SetActive(true);
         Truck t = GetTruckByName(Name);
-        bool bl = Prefs.GetTruckBought(t.Name);
+        bool isBought = Prefs.GetTruckBought(t.Name);
         transform.Find("Detail/Panel/Image").GetComponent<Image>().sprite = t.Image;
-        if (!bl)
+        if (!isBought)
         {
             transform.Find("Detail/Panel/Header/Balance").gameObject.SetActive(true);
             transform.Find("Detail/Panel/Header/Balance").GetComponent<Text>().text = "Balance: " + TsTools.MoneyStr(Prefs.Money);
@@ -175,8 +175,8 @@ public partial class TruckList : MonoBehaviour
         {
             transform.Find("Detail/Panel/BuyButton").GetComponent<Button>().onClick.AddListener(() => Buy(t.Name, false));
             transform.Find("Detail/Panel/DriveButton").GetComponent<Button>().onClick.AddListener(() => Drive(t.Name));
-            transform.Find("Detail/Panel/BuyButton").gameObject.SetActive(!bl);
-            transform.Find("Detail/Panel/DriveButton").gameObject.SetActive(bl);
+            transform.Find("Detail/Panel/BuyButton").gameObject.SetActive(!isBought);
+            transform.Find("Detail/Panel/DriveButton").gameObject.SetActive(isBought);
         }
 
         // The current truck can be opened but not driven again. Drive also ignores that case.
@@ -225,18 +225,18 @@ public partial class TruckList : MonoBehaviour
                     // report succeeds, so a failed report is retried on a later purchase.
                     if (PlayerPrefs.GetInt("trnasdbaoogn2sd") == 0 && Social.localUser.authenticated)
                     {
-                        bool bl = true;
+                        bool allBought = true;
                         foreach (Truck t2 in Trucks)
                             if (!Prefs.GetTruckBought(t2.Name))
                             {
-                                bl = false;
+                                allBought = false;
                                 break;
                             }
                         // iOS and the other platforms use different achievement IDs for the same
                         // achievement.
                         bool _ios = Application.platform == RuntimePlatform.IPhonePlayer;
                         // Progress 100 marks the achievement as fully complete.
-                        if (bl) Social.ReportProgress(_ios ? "ACHIEVEMENT_ID_ALL_TRUCKS" : "truckstacker", 100.0f, (bool success) => { if (success) { PlayerPrefs.SetInt("trnasdbaoogn2sd", 1); } });
+                        if (allBought) Social.ReportProgress(_ios ? "ACHIEVEMENT_ID_ALL_TRUCKS" : "truckstacker", 100.0f, (bool success) => { if (success) { PlayerPrefs.SetInt("trnasdbaoogn2sd", 1); } });
                     }
                 }
             }
@@ -285,15 +285,15 @@ public partial class TruckList : MonoBehaviour
                     // only the Trailers array.
                     if (PlayerPrefs.GetInt("tra3xnasdbaoogn2sd") == 0 && Social.localUser.authenticated)
                     {
-                        bool bl = true;
+                        bool allBought = true;
                         foreach (Truck t2 in Trailers)
                             if (!Prefs.GetTruckBought(t2.Name))
                             {
-                                bl = false;
+                                allBought = false;
                                 break;
                             }
                         bool _ios = Application.platform == RuntimePlatform.IPhonePlayer;
-                        if (bl) Social.ReportProgress(_ios ? "ACHIEVEMENT_ID_ALL_TRAILERS" : "trailerstacker", 100.0f, (bool success) => { if (success) { PlayerPrefs.SetInt("tra3xnasdbaoogn2sd", 1); } });
+                        if (allBought) Social.ReportProgress(_ios ? "ACHIEVEMENT_ID_ALL_TRAILERS" : "trailerstacker", 100.0f, (bool success) => { if (success) { PlayerPrefs.SetInt("tra3xnasdbaoogn2sd", 1); } });
                     }
 
                 }
